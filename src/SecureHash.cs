@@ -1,0 +1,758 @@
+using System;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Drawing;
+using System.Runtime.CompilerServices;
+using System.Security.Cryptography;
+using System.Text;
+using System.Windows.Forms;
+using Microsoft.VisualBasic.CompilerServices;
+
+namespace Changer {
+    [DesignerGenerated]
+    public class SecureHash : Form
+    {
+        private IContainer components;
+
+        [AccessedThroughProperty("Button1")]
+        private Button _Button1;
+
+        [AccessedThroughProperty("Basicx")]
+        private TextBox _Basicx;
+
+        [AccessedThroughProperty("SaltxT")]
+        private TextBox _SaltxT;
+
+        [AccessedThroughProperty("Securex")]
+        private TextBox _Securex;
+
+        [AccessedThroughProperty("Label1")]
+        private Label _Label1;
+
+        [AccessedThroughProperty("Label2")]
+        private Label _Label2;
+
+        [AccessedThroughProperty("Label3")]
+        private Label _Label3;
+
+        [AccessedThroughProperty("Button2")]
+        private Button _Button2;
+
+        [AccessedThroughProperty("Button3")]
+        private Button _Button3;
+
+        [AccessedThroughProperty("Button4")]
+        private Button _Button4;
+
+        [AccessedThroughProperty("Button5")]
+        private Button _Button5;
+
+        [AccessedThroughProperty("GroupBox1")]
+        private GroupBox _GroupBox1;
+
+        [AccessedThroughProperty("GroupBox2")]
+        private GroupBox _GroupBox2;
+
+        [AccessedThroughProperty("Button6")]
+        private Button _Button6;
+
+        [AccessedThroughProperty("Button7")]
+        private Button _Button7;
+
+        [AccessedThroughProperty("Label4")]
+        private Label _Label4;
+
+        [AccessedThroughProperty("TextBox1")]
+        private TextBox _TextBox1;
+
+        public SecureHash()
+        {
+            FormClosing += new FormClosingEventHandler(SecureHash_FormClosing);
+            InitializeComponent();
+        }
+
+        [DebuggerNonUserCode]
+        protected override void Dispose(bool disposing)
+        {
+            try
+            {
+                if (disposing && components != null)
+                {
+                    components.Dispose();
+                }
+            }
+            finally
+            {
+                base.Dispose(disposing);
+            }
+        }
+
+        [DebuggerStepThrough]
+        private void InitializeComponent()
+        {
+            var componentResourceManager = new ComponentResourceManager(typeof(SecureHash));
+            Button1 = new Button();
+            Basicx = new TextBox();
+            SaltxT = new TextBox();
+            Securex = new TextBox();
+            Label1 = new Label();
+            Label2 = new Label();
+            Label3 = new Label();
+            Button2 = new Button();
+            Button3 = new Button();
+            Button4 = new Button();
+            Button5 = new Button();
+            GroupBox1 = new GroupBox();
+            GroupBox2 = new GroupBox();
+            Button7 = new Button();
+            Button6 = new Button();
+            Label4 = new Label();
+            TextBox1 = new TextBox();
+            GroupBox1.SuspendLayout();
+            GroupBox2.SuspendLayout();
+            SuspendLayout();
+            Button1.Location = new Point(897, 487);
+            Button1.Name = "Button1";
+            Button1.Size = new Size(224, 56);
+            Button1.TabIndex = 3;
+            Button1.Text = "CREATE !";
+            Button1.UseVisualStyleBackColor = true;
+            Basicx.Location = new Point(40, 54);
+            Basicx.Multiline = true;
+            Basicx.Name = "TextURL";
+            Basicx.ScrollBars = ScrollBars.Both;
+            Basicx.Size = new Size(793, 137);
+            Basicx.TabIndex = 4;
+            SaltxT.Location = new Point(40, 419);
+            SaltxT.Multiline = true;
+            SaltxT.Name = "TextURL_X";
+            SaltxT.ReadOnly = true;
+            SaltxT.ScrollBars = ScrollBars.Both;
+            SaltxT.Size = new Size(793, 87);
+            SaltxT.TabIndex = 5;
+            Securex.Location = new Point(40, 308);
+            Securex.Multiline = true;
+            Securex.Name = "Url_X";
+            Securex.ReadOnly = true;
+            Securex.ScrollBars = ScrollBars.Vertical;
+            Securex.Size = new Size(793, 87);
+            Securex.TabIndex = 6;
+            Label1.AutoSize = true;
+            Label1.BackColor = Color.Transparent;
+            Label1.Font = new Font("FreeSet", 24f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            Label1.ForeColor = SystemColors.ButtonFace;
+            Label1.Location = new Point(31, 27);
+            Label1.Name = "Label1";
+            Label1.Size = new Size(118, 32);
+            Label1.TabIndex = 7;
+            Label1.Text = "Original";
+            Label2.AutoSize = true;
+            Label2.BackColor = Color.Transparent;
+            Label2.Font = new Font("FreeSet", 24f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            Label2.ForeColor = SystemColors.ButtonFace;
+            Label2.Location = new Point(31, 281);
+            Label2.Name = "Label2";
+            Label2.Size = new Size(127, 32);
+            Label2.TabIndex = 8;
+            Label2.Text = "Encoded";
+            Label3.AutoSize = true;
+            Label3.BackColor = Color.Transparent;
+            Label3.Font = new Font("FreeSet", 24f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            Label3.ForeColor = SystemColors.ButtonFace;
+            Label3.Location = new Point(31, 392);
+            Label3.Name = "Label3";
+            Label3.Size = new Size(71, 32);
+            Label3.TabIndex = 9;
+            Label3.Text = "Salt";
+            Button2.Location = new Point(7, 7);
+            Button2.Name = "Button2";
+            Button2.Size = new Size(130, 34);
+            Button2.TabIndex = 10;
+            Button2.Text = "Clear All";
+            Button2.UseVisualStyleBackColor = true;
+            Button3.Location = new Point(7, 62);
+            Button3.Name = "Button3";
+            Button3.Size = new Size(130, 40);
+            Button3.TabIndex = 11;
+            Button3.Text = "Clear ori";
+            Button3.UseVisualStyleBackColor = true;
+            Button4.Location = new Point(7, 144);
+            Button4.Name = "Button4";
+            Button4.Size = new Size(130, 40);
+            Button4.TabIndex = 12;
+            Button4.Text = "Clear salt";
+            Button4.UseVisualStyleBackColor = true;
+            Button5.Location = new Point(7, 257);
+            Button5.Name = "Button5";
+            Button5.Size = new Size(139, 40);
+            Button5.TabIndex = 13;
+            Button5.Text = "Close program";
+            Button5.UseVisualStyleBackColor = true;
+            GroupBox1.BackColor = Color.Transparent;
+            GroupBox1.Controls.Add(Button2);
+            GroupBox1.Location = new Point(897, 186);
+            GroupBox1.Name = "GroupBox1";
+            GroupBox1.Size = new Size(145, 56);
+            GroupBox1.TabIndex = 14;
+            GroupBox1.TabStop = false;
+            GroupBox2.BackColor = Color.Transparent;
+            GroupBox2.Controls.Add(Button7);
+            GroupBox2.Controls.Add(Button5);
+            GroupBox2.Controls.Add(Button6);
+            GroupBox2.Location = new Point(897, 276);
+            GroupBox2.Name = "GroupBox2";
+            GroupBox2.Size = new Size(156, 310);
+            GroupBox2.TabIndex = 15;
+            GroupBox2.TabStop = false;
+            Button7.Location = new Point(7, 191);
+            Button7.Name = "Button7";
+            Button7.Size = new Size(139, 42);
+            Button7.TabIndex = 14;
+            Button7.Text = "Regenerate salt";
+            Button7.UseVisualStyleBackColor = true;
+            Button6.Location = new Point(7, 31);
+            Button6.Name = "Button6";
+            Button6.Size = new Size(118, 30);
+            Button6.TabIndex = 13;
+            Button6.Text = "+ SALT";
+            Button6.UseVisualStyleBackColor = true;
+            Label4.AutoSize = true;
+            Label4.BackColor = Color.Transparent;
+            Label4.Font = new Font("FreeSet", 24f, FontStyle.Regular, GraphicsUnit.Point, 0);
+            Label4.ForeColor = SystemColors.ButtonFace;
+            Label4.Location = new Point(31, 513);
+            Label4.Name = "Label4";
+            Label4.Size = new Size(170, 32);
+            Label4.TabIndex = 16;
+            Label4.Text = "Random PW";
+            TextBox1.Location = new Point(40, 538);
+            TextBox1.Multiline = true;
+            TextBox1.Name = "TextBox1";
+            TextBox1.Size = new Size(793, 87);
+            TextBox1.TabIndex = 17;
+            AutoScaleDimensions = new SizeF(8f, 16f);
+            AutoScaleMode = AutoScaleMode.Font;
+            BackgroundImage = (Image)componentResourceManager.GetObject("$this.BackgroundImage");
+            BackgroundImageLayout = ImageLayout.Stretch;
+            ClientSize = new Size(1066, 637);
+            Controls.Add(TextBox1);
+            Controls.Add(Label4);
+            Controls.Add(Button4);
+            Controls.Add(Button3);
+            Controls.Add(Label3);
+            Controls.Add(Label2);
+            Controls.Add(Label1);
+            Controls.Add(Securex);
+            Controls.Add(SaltxT);
+            Controls.Add(Basicx);
+            Controls.Add(Button1);
+            Controls.Add(GroupBox1);
+            Controls.Add(GroupBox2);
+            ForeColor = SystemColors.ControlText;
+            FormBorderStyle = FormBorderStyle.FixedSingle;
+            Icon = (Icon)componentResourceManager.GetObject("$this.Icon");
+            Name = "SecureHash";
+            StartPosition = FormStartPosition.CenterScreen;
+            Text = "SecureHash";
+            GroupBox1.ResumeLayout(false);
+            GroupBox2.ResumeLayout(false);
+            ResumeLayout(false);
+            PerformLayout();
+        }
+
+        internal virtual Button Button1
+        {
+            get
+            {
+                return _Button1;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            set
+            {
+                EventHandler value2 = Button1_Click;
+                var button = _Button1;
+                if (button != null)
+                {
+                    button.Click -= value2;
+                }
+
+                _Button1 = value;
+                button = _Button1;
+                if (button != null)
+                {
+                    button.Click += value2;
+                }
+            }
+        }
+
+        internal virtual TextBox Basicx
+        {
+            get
+            {
+                return _Basicx;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            set
+            {
+                EventHandler value2 = Basicx_TextChanged;
+                var textBox = _Basicx;
+                if (textBox != null)
+                {
+                    textBox.TextChanged -= value2;
+                }
+
+                _Basicx = value;
+                textBox = _Basicx;
+                if (textBox != null)
+                {
+                    textBox.TextChanged += value2;
+                }
+            }
+        }
+
+        internal virtual TextBox SaltxT
+        {
+            get
+            {
+                return _SaltxT;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            set
+            {
+                EventHandler value2 = SaltxT_TextChanged;
+                var textBox = _SaltxT;
+                if (textBox != null)
+                {
+                    textBox.TextChanged -= value2;
+                }
+
+                _SaltxT = value;
+                textBox = _SaltxT;
+                if (textBox != null)
+                {
+                    textBox.TextChanged += value2;
+                }
+            }
+        }
+
+        internal virtual TextBox Securex
+        {
+            get
+            {
+                return _Securex;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            set
+            {
+                EventHandler value2 = Securex_TextChanged;
+                var textBox = _Securex;
+                if (textBox != null)
+                {
+                    textBox.TextChanged -= value2;
+                }
+
+                _Securex = value;
+                textBox = _Securex;
+                if (textBox != null)
+                {
+                    textBox.TextChanged += value2;
+                }
+            }
+        }
+
+        internal virtual Label Label1
+        {
+            get
+            {
+                return _Label1;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            set
+            {
+                _Label1 = value;
+            }
+        }
+
+        internal virtual Label Label2
+        {
+            get
+            {
+                return _Label2;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            set
+            {
+                _Label2 = value;
+            }
+        }
+
+        internal virtual Label Label3
+        {
+            get
+            {
+                return _Label3;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            set
+            {
+                _Label3 = value;
+            }
+        }
+
+        internal virtual Button Button2
+        {
+            get
+            {
+                return _Button2;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            set
+            {
+                EventHandler value2 = Button2_Click;
+                var button = _Button2;
+                if (button != null)
+                {
+                    button.Click -= value2;
+                }
+
+                _Button2 = value;
+                button = _Button2;
+                if (button != null)
+                {
+                    button.Click += value2;
+                }
+            }
+        }
+
+        internal virtual Button Button3
+        {
+            get
+            {
+                return _Button3;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            set
+            {
+                EventHandler value2 = Button3_Click;
+                var button = _Button3;
+                if (button != null)
+                {
+                    button.Click -= value2;
+                }
+
+                _Button3 = value;
+                button = _Button3;
+                if (button != null)
+                {
+                    button.Click += value2;
+                }
+            }
+        }
+
+        internal virtual Button Button4
+        {
+            get
+            {
+                return _Button4;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            set
+            {
+                EventHandler value2 = Button4_Click;
+                var button = _Button4;
+                if (button != null)
+                {
+                    button.Click -= value2;
+                }
+
+                _Button4 = value;
+                button = _Button4;
+                if (button != null)
+                {
+                    button.Click += value2;
+                }
+            }
+        }
+
+        internal virtual Button Button5
+        {
+            get
+            {
+                return _Button5;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            set
+            {
+                EventHandler value2 = Button5_Click;
+                var button = _Button5;
+                if (button != null)
+                {
+                    button.Click -= value2;
+                }
+
+                _Button5 = value;
+                button = _Button5;
+                if (button != null)
+                {
+                    button.Click += value2;
+                }
+            }
+        }
+
+        internal virtual GroupBox GroupBox1
+        {
+            get
+            {
+                return _GroupBox1;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            set
+            {
+                _GroupBox1 = value;
+            }
+        }
+
+        internal virtual GroupBox GroupBox2
+        {
+            get
+            {
+                return _GroupBox2;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            set
+            {
+                _GroupBox2 = value;
+            }
+        }
+
+        internal virtual Button Button6
+        {
+            get
+            {
+                return _Button6;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            set
+            {
+                EventHandler value2 = Button6_Click;
+                var button = _Button6;
+                if (button != null)
+                {
+                    button.Click -= value2;
+                }
+
+                _Button6 = value;
+                button = _Button6;
+                if (button != null)
+                {
+                    button.Click += value2;
+                }
+            }
+        }
+
+        internal virtual Button Button7
+        {
+            get
+            {
+                return _Button7;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            set
+            {
+                EventHandler value2 = Button7_Click;
+                var button = _Button7;
+                if (button != null)
+                {
+                    button.Click -= value2;
+                }
+
+                _Button7 = value;
+                button = _Button7;
+                if (button != null)
+                {
+                    button.Click += value2;
+                }
+            }
+        }
+
+        internal virtual Label Label4
+        {
+            get
+            {
+                return _Label4;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            set
+            {
+                _Label4 = value;
+            }
+        }
+
+        internal virtual TextBox TextBox1
+        {
+            get
+            {
+                return _TextBox1;
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            set
+            {
+                EventHandler value2 = TextBox1_TextChanged;
+                var textBox = _TextBox1;
+                if (textBox != null)
+                {
+                    textBox.TextChanged -= value2;
+                }
+
+                _TextBox1 = value;
+                textBox = _TextBox1;
+                if (textBox != null)
+                {
+                    textBox.TextChanged += value2;
+                }
+            }
+        }
+
+        private void Basicx_TextChanged(object sender,
+            EventArgs e)
+        {
+        }
+
+        private void SecureHash_FormClosing(object sender,
+            FormClosingEventArgs e)
+        {
+            var enumerator = Application.OpenForms.GetEnumerator();
+            try
+            {
+                while (enumerator.MoveNext())
+                {
+                    var form = (Form) enumerator.Current;
+                    Program.MainForm.WindowState = FormWindowState.Minimized;
+                }
+            }
+            finally
+            {
+                if (enumerator is IDisposable)
+                {
+                    (enumerator as IDisposable).Dispose();
+                }
+            }
+        }
+
+        public string a4x()
+        {
+            var chars = "123456789!@#$%^&*ABCDEFGHIJKLMNOPQRSTUVWXYZ&!@#$%^&*()_";
+            var text = "";
+            var random = new RNGCryptoServiceProvider();
+            var buffer = new byte[4];
+            new StringBuilder();
+            var num = 0;
+            do
+            {
+                random.GetBytes(buffer);
+                var startIndex = (int) (BitConverter.ToUInt32(buffer, 0) % (uint) (chars.Length - 1));
+                if (string.IsNullOrEmpty(chars))
+                {
+                    chars = SaltxT.Text;
+                }
+
+                text += chars.Substring(startIndex, 1);
+                num++;
+            } while (num <= 256);
+
+            return text;
+        }
+
+        public string lol(string password)
+        {
+            var result = "";
+            if (Operators.CompareString(SaltxT.Text, "", false) != 0)
+            {
+                if (Operators.CompareString(SaltxT.Text, "", false) != 0)
+                {
+                    var bytes = Encoding.UTF8.GetBytes(password + SaltxT.Text);
+                    result = Convert.ToBase64String(new SHA512Cng().ComputeHash(bytes));
+                }
+            }
+            else
+            {
+                var num = (int) MessageBox.Show("Salt Is Not Generated", "Warning", MessageBoxButtons.OK,
+                    MessageBoxIcon.Hand);
+            }
+
+            return result;
+        }
+
+        private void SaltxT_TextChanged(object sender,
+            EventArgs e)
+        {
+        }
+
+        private void Securex_TextChanged(object sender,
+            EventArgs e)
+        {
+        }
+
+        private void Button6_Click(object sender,
+            EventArgs e)
+        {
+            var enabled = true;
+            if (Operators.CompareString(Basicx.Text, "", false) != 0)
+            {
+                if (enabled)
+                {
+                    Securex.Text = lol(Basicx.Text);
+                }
+            }
+            else
+            {
+                var dialogResult = MessageBox.Show("Please Initiate Your Inputs for the Url.", "Hand Shake..!",
+                    MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+            }
+        }
+
+        private void Button4_Click(object sender,
+            EventArgs e)
+        {
+            Basicx.Clear();
+            Securex.Clear();
+            SaltxT.Clear();
+        }
+
+        private void Button3_Click(object sender,
+            EventArgs e)
+        {
+            SaltxT.Clear();
+        }
+
+        private void Button2_Click(object sender,
+            EventArgs e)
+        {
+            SaltxT.Clear();
+        }
+
+        private void Button1_Click(object sender,
+            EventArgs e)
+        {
+            Basicx.Clear();
+        }
+
+        private void Button7_Click(object sender,
+            EventArgs e)
+        {
+            Close();
+            Program.MainForm.Close();
+        }
+
+        private void TextBox1_TextChanged(object sender,
+            EventArgs e)
+        {
+        }
+
+        private void Button5_Click(object sender,
+            EventArgs e)
+        {
+            SaltxT.Text = a4x();
+        }
+    }
+}
