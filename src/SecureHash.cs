@@ -199,6 +199,8 @@ namespace Changer {
             GroupBox2.Controls.Add(Button7);
             GroupBox2.Controls.Add(Button5);
             GroupBox2.Controls.Add(Button6);
+            GroupBox2.Controls.Add(Button4);
+            GroupBox2.Controls.Add(Button3);
             GroupBox2.Location = new Point(897, 276);
             GroupBox2.Name = "GroupBox2";
             GroupBox2.Size = new Size(156, 310);
@@ -237,8 +239,6 @@ namespace Changer {
             ClientSize = new Size(1066, 637);
             Controls.Add(TextBox1);
             Controls.Add(Label4);
-            Controls.Add(Button4);
-            Controls.Add(Button3);
             Controls.Add(Label3);
             Controls.Add(Label2);
             Controls.Add(Label1);
@@ -269,7 +269,7 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Button1_Click;
+                EventHandler value2 = Button6_Click;
                 var button = _Button1;
                 if (button != null)
                 {
@@ -408,7 +408,7 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Button2_Click;
+                EventHandler value2 = Button4_Click;
                 var button = _Button2;
                 if (button != null)
                 {
@@ -433,7 +433,7 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Button3_Click;
+                EventHandler value2 = Button1_Click;
                 var button = _Button3;
                 if (button != null)
                 {
@@ -458,7 +458,7 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Button4_Click;
+                EventHandler value2 = Button2_Click;
                 var button = _Button4;
                 if (button != null)
                 {
@@ -483,7 +483,7 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Button5_Click;
+                EventHandler value2 = Button7_Click;
                 var button = _Button5;
                 if (button != null)
                 {
@@ -559,7 +559,7 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Button7_Click;
+                EventHandler value2 = Button5_Click;
                 var button = _Button7;
                 if (button != null)
                 {

@@ -2,6 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.ExceptionServices;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -9,6 +11,8 @@ using Xunit;
 namespace Changer.Tests {
     public class SecureHashTests
     {
+        private const string SaltChars = "123456789!@#$%^&*ABCDEFGHIJKLMNOPQRSTUVWXYZ&!@#$%^&*()_";
+
         // Starts the program as Main does and hands its shown window to the test, then closes it.
         private static void RunProgram(Action<SecureHash> test)
         {
@@ -52,6 +56,49 @@ namespace Changer.Tests {
             Assert.True(ran);
         }
 
+        private static Button Find(Control parent, string label)
+        {
+            foreach (Control control in parent.Controls)
+            {
+                var found = control is Button && control.Text == label ? (Button) control : Find(control, label);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+
+            return null;
+        }
+
+        private static void Press(Form form, string label)
+        {
+            Find(form, label).PerformClick();
+        }
+
+        // Presses the button while a timer closes the message box it opens; returns that box's title.
+        private static string PressAndAnswer(Form form, string label)
+        {
+            string title = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                foreach (Form open in Application.OpenForms)
+                {
+                    if (open != form)
+                    {
+                        timer.Stop();
+                        title = open.Text;
+                        open.Close();
+                        return;
+                    }
+                }
+            };
+            timer.Start();
+            Press(form, label);
+            timer.Dispose();
+            return title;
+        }
+
         [Fact]
         public void StartOpensTheWindowWithItsResources()
         {
@@ -62,6 +109,75 @@ namespace Changer.Tests {
                 Assert.Equal("SecureHash", form.Text);
                 Assert.NotNull(form.BackgroundImage);
                 Assert.Equal(((Icon) resources.GetObject("$this.Icon")).Size, form.Icon.Size);
+            });
+        }
+
+        [Fact]
+        public void RegenerateSaltMakesANewSaltEachPress()
+        {
+            RunProgram(form =>
+            {
+                Press(form, "Regenerate salt");
+                var first = form.SaltxT.Text;
+                Press(form, "Regenerate salt");
+                Assert.Equal(257, first.Length);
+                Assert.All(first, c => Assert.Contains(c, SaltChars));
+                Assert.NotEqual(first, form.SaltxT.Text);
+            });
+        }
+
+        [Theory]
+        [InlineData("CREATE !")]
+        [InlineData("+ SALT")]
+        public void HashButtonsPutTheSaltedHashInEncoded(string label)
+        {
+            RunProgram(form =>
+            {
+                form.Basicx.Text = "pass wörd";
+                Press(form, "Regenerate salt");
+                Press(form, label);
+                var bytes = Encoding.UTF8.GetBytes("pass wörd" + form.SaltxT.Text);
+                Assert.Equal(Convert.ToBase64String(SHA512.Create().ComputeHash(bytes)), form.Securex.Text);
+            });
+        }
+
+        [Fact]
+        public void HashWarnsWhenOriginalOrSaltIsMissing()
+        {
+            RunProgram(form =>
+            {
+                form.Securex.Text = "hash";
+                Assert.Equal("Hand Shake..!", PressAndAnswer(form, "+ SALT"));
+                Assert.Equal("hash", form.Securex.Text);
+                form.Basicx.Text = "text";
+                Assert.Equal("Warning", PressAndAnswer(form, "+ SALT"));
+                Assert.Equal("", form.Securex.Text);
+            });
+        }
+
+        [Theory]
+        [InlineData("Clear All", "", "", "")]
+        [InlineData("Clear ori", "", "hash", "salt")]
+        [InlineData("Clear salt", "text", "hash", "")]
+        public void ClearButtonsEmptyTheirBoxes(string label, string original, string encoded, string salt)
+        {
+            RunProgram(form =>
+            {
+                form.Basicx.Text = "text";
+                form.Securex.Text = "hash";
+                form.SaltxT.Text = "salt";
+                Press(form, label);
+                Assert.Equal(new[] { original, encoded, salt }, new[] { form.Basicx.Text, form.Securex.Text, form.SaltxT.Text });
+            });
+        }
+
+        [Fact]
+        public void CloseProgramEndsTheProgram()
+        {
+            RunProgram(form =>
+            {
+                Press(form, "Close program");
+                Assert.True(form.IsDisposed);
             });
         }
     }
