@@ -649,8 +649,11 @@ namespace Changer {
             var num = 0;
             do
             {
-                random.GetBytes(buffer);
-                var startIndex = (int) (BitConverter.ToUInt32(buffer, 0) % (uint) (chars.Length - 1));
+                do
+                {
+                    random.GetBytes(buffer);
+                } while (BitConverter.ToUInt32(buffer, 0) >= uint.MaxValue - uint.MaxValue % (uint) chars.Length);
+                var startIndex = (int) (BitConverter.ToUInt32(buffer, 0) % (uint) chars.Length);
                 if (string.IsNullOrEmpty(chars))
                 {
                     chars = SaltxT.Text;
@@ -660,6 +663,7 @@ namespace Changer {
                 num++;
             } while (num <= 256);
 
+            random.Dispose();
             return text;
         }
 
@@ -671,7 +675,10 @@ namespace Changer {
                 if (Operators.CompareString(SaltxT.Text, "", false) != 0)
                 {
                     var bytes = Encoding.UTF8.GetBytes(password + SaltxT.Text);
-                    result = Convert.ToBase64String(new SHA512Cng().ComputeHash(bytes));
+                    using (var sha512 = new SHA512Cng())
+                    {
+                        result = Convert.ToBase64String(sha512.ComputeHash(bytes));
+                    }
                 }
             }
             else
