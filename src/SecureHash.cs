@@ -639,7 +639,7 @@ namespace Changer {
             }
         }
 
-        public string a4x()
+        public string GenerateSalt()
         {
             var chars = "123456789!@#$%^&*ABCDEFGHIJKLMNOPQRSTUVWXYZ&!@#$%^&*()_";
             var text = "";
@@ -667,7 +667,7 @@ namespace Changer {
             return text;
         }
 
-        public string lol(string password)
+        public string HashWithSalt(string password)
         {
             var result = "";
             if (Operators.CompareString(SaltxT.Text, "", false) != 0)
@@ -708,7 +708,7 @@ namespace Changer {
             {
                 if (enabled)
                 {
-                    Securex.Text = lol(Basicx.Text);
+                    Securex.Text = HashWithSalt(Basicx.Text);
                 }
             }
             else
@@ -759,7 +759,7 @@ namespace Changer {
         private void Button5_Click(object sender,
             EventArgs e)
         {
-            SaltxT.Text = a4x();
+            SaltxT.Text = GenerateSalt();
         }
     }
 }
