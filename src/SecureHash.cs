@@ -17,14 +17,14 @@ namespace Changer {
         [AccessedThroughProperty("Button1")]
         private Button _Button1;
 
-        [AccessedThroughProperty("Basicx")]
-        private TextBox _Basicx;
+        [AccessedThroughProperty("OriginalTextBox")]
+        private TextBox _OriginalTextBox;
 
-        [AccessedThroughProperty("SaltxT")]
-        private TextBox _SaltxT;
+        [AccessedThroughProperty("SaltTextBox")]
+        private TextBox _SaltTextBox;
 
-        [AccessedThroughProperty("Securex")]
-        private TextBox _Securex;
+        [AccessedThroughProperty("EncodedTextBox")]
+        private TextBox _EncodedTextBox;
 
         [AccessedThroughProperty("Label1")]
         private Label _Label1;
@@ -92,9 +92,9 @@ namespace Changer {
         {
             var componentResourceManager = new ComponentResourceManager(typeof(SecureHash));
             Button1 = new Button();
-            Basicx = new TextBox();
-            SaltxT = new TextBox();
-            Securex = new TextBox();
+            OriginalTextBox = new TextBox();
+            SaltTextBox = new TextBox();
+            EncodedTextBox = new TextBox();
             Label1 = new Label();
             Label2 = new Label();
             Label3 = new Label();
@@ -117,26 +117,26 @@ namespace Changer {
             Button1.TabIndex = 3;
             Button1.Text = "CREATE !";
             Button1.UseVisualStyleBackColor = true;
-            Basicx.Location = new Point(40, 54);
-            Basicx.Multiline = true;
-            Basicx.Name = "TextURL";
-            Basicx.ScrollBars = ScrollBars.Both;
-            Basicx.Size = new Size(793, 137);
-            Basicx.TabIndex = 4;
-            SaltxT.Location = new Point(40, 419);
-            SaltxT.Multiline = true;
-            SaltxT.Name = "TextURL_X";
-            SaltxT.ReadOnly = true;
-            SaltxT.ScrollBars = ScrollBars.Both;
-            SaltxT.Size = new Size(793, 87);
-            SaltxT.TabIndex = 5;
-            Securex.Location = new Point(40, 308);
-            Securex.Multiline = true;
-            Securex.Name = "Url_X";
-            Securex.ReadOnly = true;
-            Securex.ScrollBars = ScrollBars.Vertical;
-            Securex.Size = new Size(793, 87);
-            Securex.TabIndex = 6;
+            OriginalTextBox.Location = new Point(40, 54);
+            OriginalTextBox.Multiline = true;
+            OriginalTextBox.Name = "TextURL";
+            OriginalTextBox.ScrollBars = ScrollBars.Both;
+            OriginalTextBox.Size = new Size(793, 137);
+            OriginalTextBox.TabIndex = 4;
+            SaltTextBox.Location = new Point(40, 419);
+            SaltTextBox.Multiline = true;
+            SaltTextBox.Name = "TextURL_X";
+            SaltTextBox.ReadOnly = true;
+            SaltTextBox.ScrollBars = ScrollBars.Both;
+            SaltTextBox.Size = new Size(793, 87);
+            SaltTextBox.TabIndex = 5;
+            EncodedTextBox.Location = new Point(40, 308);
+            EncodedTextBox.Multiline = true;
+            EncodedTextBox.Name = "Url_X";
+            EncodedTextBox.ReadOnly = true;
+            EncodedTextBox.ScrollBars = ScrollBars.Vertical;
+            EncodedTextBox.Size = new Size(793, 87);
+            EncodedTextBox.TabIndex = 6;
             Label1.AutoSize = true;
             Label1.BackColor = Color.Transparent;
             Label1.Font = new Font("FreeSet", 24f, FontStyle.Regular, GraphicsUnit.Point, 0);
@@ -242,9 +242,9 @@ namespace Changer {
             Controls.Add(Label3);
             Controls.Add(Label2);
             Controls.Add(Label1);
-            Controls.Add(Securex);
-            Controls.Add(SaltxT);
-            Controls.Add(Basicx);
+            Controls.Add(EncodedTextBox);
+            Controls.Add(SaltTextBox);
+            Controls.Add(OriginalTextBox);
             Controls.Add(Button1);
             Controls.Add(GroupBox1);
             Controls.Add(GroupBox2);
@@ -285,24 +285,24 @@ namespace Changer {
             }
         }
 
-        internal virtual TextBox Basicx
+        internal virtual TextBox OriginalTextBox
         {
             get
             {
-                return _Basicx;
+                return _OriginalTextBox;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Basicx_TextChanged;
-                var textBox = _Basicx;
+                EventHandler value2 = OriginalTextBox_TextChanged;
+                var textBox = _OriginalTextBox;
                 if (textBox != null)
                 {
                     textBox.TextChanged -= value2;
                 }
 
-                _Basicx = value;
-                textBox = _Basicx;
+                _OriginalTextBox = value;
+                textBox = _OriginalTextBox;
                 if (textBox != null)
                 {
                     textBox.TextChanged += value2;
@@ -310,24 +310,24 @@ namespace Changer {
             }
         }
 
-        internal virtual TextBox SaltxT
+        internal virtual TextBox SaltTextBox
         {
             get
             {
-                return _SaltxT;
+                return _SaltTextBox;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = SaltxT_TextChanged;
-                var textBox = _SaltxT;
+                EventHandler value2 = SaltTextBox_TextChanged;
+                var textBox = _SaltTextBox;
                 if (textBox != null)
                 {
                     textBox.TextChanged -= value2;
                 }
 
-                _SaltxT = value;
-                textBox = _SaltxT;
+                _SaltTextBox = value;
+                textBox = _SaltTextBox;
                 if (textBox != null)
                 {
                     textBox.TextChanged += value2;
@@ -335,24 +335,24 @@ namespace Changer {
             }
         }
 
-        internal virtual TextBox Securex
+        internal virtual TextBox EncodedTextBox
         {
             get
             {
-                return _Securex;
+                return _EncodedTextBox;
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Securex_TextChanged;
-                var textBox = _Securex;
+                EventHandler value2 = EncodedTextBox_TextChanged;
+                var textBox = _EncodedTextBox;
                 if (textBox != null)
                 {
                     textBox.TextChanged -= value2;
                 }
 
-                _Securex = value;
-                textBox = _Securex;
+                _EncodedTextBox = value;
+                textBox = _EncodedTextBox;
                 if (textBox != null)
                 {
                     textBox.TextChanged += value2;
@@ -613,7 +613,7 @@ namespace Changer {
             }
         }
 
-        private void Basicx_TextChanged(object sender,
+        private void OriginalTextBox_TextChanged(object sender,
             EventArgs e)
         {
         }
@@ -656,7 +656,7 @@ namespace Changer {
                 var startIndex = (int) (BitConverter.ToUInt32(buffer, 0) % (uint) chars.Length);
                 if (string.IsNullOrEmpty(chars))
                 {
-                    chars = SaltxT.Text;
+                    chars = SaltTextBox.Text;
                 }
 
                 text += chars.Substring(startIndex, 1);
@@ -670,11 +670,11 @@ namespace Changer {
         public string HashWithSalt(string password)
         {
             var result = "";
-            if (Operators.CompareString(SaltxT.Text, "", false) != 0)
+            if (Operators.CompareString(SaltTextBox.Text, "", false) != 0)
             {
-                if (Operators.CompareString(SaltxT.Text, "", false) != 0)
+                if (Operators.CompareString(SaltTextBox.Text, "", false) != 0)
                 {
-                    var bytes = Encoding.UTF8.GetBytes(password + SaltxT.Text);
+                    var bytes = Encoding.UTF8.GetBytes(password + SaltTextBox.Text);
                     using (var sha512 = new SHA512Cng())
                     {
                         result = Convert.ToBase64String(sha512.ComputeHash(bytes));
@@ -690,12 +690,12 @@ namespace Changer {
             return result;
         }
 
-        private void SaltxT_TextChanged(object sender,
+        private void SaltTextBox_TextChanged(object sender,
             EventArgs e)
         {
         }
 
-        private void Securex_TextChanged(object sender,
+        private void EncodedTextBox_TextChanged(object sender,
             EventArgs e)
         {
         }
@@ -704,11 +704,11 @@ namespace Changer {
             EventArgs e)
         {
             var enabled = true;
-            if (Operators.CompareString(Basicx.Text, "", false) != 0)
+            if (Operators.CompareString(OriginalTextBox.Text, "", false) != 0)
             {
                 if (enabled)
                 {
-                    Securex.Text = HashWithSalt(Basicx.Text);
+                    EncodedTextBox.Text = HashWithSalt(OriginalTextBox.Text);
                 }
             }
             else
@@ -721,27 +721,27 @@ namespace Changer {
         private void Button4_Click(object sender,
             EventArgs e)
         {
-            Basicx.Clear();
-            Securex.Clear();
-            SaltxT.Clear();
+            OriginalTextBox.Clear();
+            EncodedTextBox.Clear();
+            SaltTextBox.Clear();
         }
 
         private void Button3_Click(object sender,
             EventArgs e)
         {
-            SaltxT.Clear();
+            SaltTextBox.Clear();
         }
 
         private void Button2_Click(object sender,
             EventArgs e)
         {
-            SaltxT.Clear();
+            SaltTextBox.Clear();
         }
 
         private void Button1_Click(object sender,
             EventArgs e)
         {
-            Basicx.Clear();
+            OriginalTextBox.Clear();
         }
 
         private void Button7_Click(object sender,
@@ -759,7 +759,7 @@ namespace Changer {
         private void Button5_Click(object sender,
             EventArgs e)
         {
-            SaltxT.Text = GenerateSalt();
+            SaltTextBox.Text = GenerateSalt();
         }
     }
 }

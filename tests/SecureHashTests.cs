@@ -118,11 +118,11 @@ namespace Changer.Tests {
             RunProgram(form =>
             {
                 Press(form, "Regenerate salt");
-                var first = form.SaltxT.Text;
+                var first = form.SaltTextBox.Text;
                 Press(form, "Regenerate salt");
                 Assert.Equal(257, first.Length);
                 Assert.All(first, c => Assert.Contains(c, SaltChars));
-                Assert.NotEqual(first, form.SaltxT.Text);
+                Assert.NotEqual(first, form.SaltTextBox.Text);
             });
         }
 
@@ -133,11 +133,11 @@ namespace Changer.Tests {
         {
             RunProgram(form =>
             {
-                form.Basicx.Text = "pass wörd";
+                form.OriginalTextBox.Text = "pass wörd";
                 Press(form, "Regenerate salt");
                 Press(form, label);
-                var bytes = Encoding.UTF8.GetBytes("pass wörd" + form.SaltxT.Text);
-                Assert.Equal(Convert.ToBase64String(SHA512.Create().ComputeHash(bytes)), form.Securex.Text);
+                var bytes = Encoding.UTF8.GetBytes("pass wörd" + form.SaltTextBox.Text);
+                Assert.Equal(Convert.ToBase64String(SHA512.Create().ComputeHash(bytes)), form.EncodedTextBox.Text);
             });
         }
 
@@ -146,12 +146,12 @@ namespace Changer.Tests {
         {
             RunProgram(form =>
             {
-                form.Securex.Text = "hash";
+                form.EncodedTextBox.Text = "hash";
                 Assert.Equal("Hand Shake..!", PressAndAnswer(form, "+ SALT"));
-                Assert.Equal("hash", form.Securex.Text);
-                form.Basicx.Text = "text";
+                Assert.Equal("hash", form.EncodedTextBox.Text);
+                form.OriginalTextBox.Text = "text";
                 Assert.Equal("Warning", PressAndAnswer(form, "+ SALT"));
-                Assert.Equal("", form.Securex.Text);
+                Assert.Equal("", form.EncodedTextBox.Text);
             });
         }
 
@@ -163,11 +163,11 @@ namespace Changer.Tests {
         {
             RunProgram(form =>
             {
-                form.Basicx.Text = "text";
-                form.Securex.Text = "hash";
-                form.SaltxT.Text = "salt";
+                form.OriginalTextBox.Text = "text";
+                form.EncodedTextBox.Text = "hash";
+                form.SaltTextBox.Text = "salt";
                 Press(form, label);
-                Assert.Equal(new[] { original, encoded, salt }, new[] { form.Basicx.Text, form.Securex.Text, form.SaltxT.Text });
+                Assert.Equal(new[] { original, encoded, salt }, new[] { form.OriginalTextBox.Text, form.EncodedTextBox.Text, form.SaltTextBox.Text });
             });
         }
 
