@@ -408,7 +408,7 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Button4_Click;
+                EventHandler value2 = Button2_Click;
                 var button = _Button2;
                 if (button != null)
                 {
@@ -433,7 +433,7 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Button1_Click;
+                EventHandler value2 = Button3_Click;
                 var button = _Button3;
                 if (button != null)
                 {
@@ -458,7 +458,7 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Button2_Click;
+                EventHandler value2 = Button4_Click;
                 var button = _Button4;
                 if (button != null)
                 {
@@ -483,7 +483,7 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Button7_Click;
+                EventHandler value2 = Button5_Click;
                 var button = _Button5;
                 if (button != null)
                 {
@@ -559,7 +559,7 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Button5_Click;
+                EventHandler value2 = Button7_Click;
                 var button = _Button7;
                 if (button != null)
                 {
@@ -718,7 +718,7 @@ namespace Changer {
             }
         }
 
-        private void Button4_Click(object sender,
+        private void Button2_Click(object sender,
             EventArgs e)
         {
             OriginalTextBox.Clear();
@@ -726,25 +726,25 @@ namespace Changer {
             SaltTextBox.Clear();
         }
 
+        private void Button4_Click_1(object sender,
+            EventArgs e)
+        {
+            SaltTextBox.Clear();
+        }
+
+        private void Button4_Click(object sender,
+            EventArgs e)
+        {
+            SaltTextBox.Clear();
+        }
+
         private void Button3_Click(object sender,
-            EventArgs e)
-        {
-            SaltTextBox.Clear();
-        }
-
-        private void Button2_Click(object sender,
-            EventArgs e)
-        {
-            SaltTextBox.Clear();
-        }
-
-        private void Button1_Click(object sender,
             EventArgs e)
         {
             OriginalTextBox.Clear();
         }
 
-        private void Button7_Click(object sender,
+        private void Button5_Click(object sender,
             EventArgs e)
         {
             Close();
@@ -756,7 +756,7 @@ namespace Changer {
         {
         }
 
-        private void Button5_Click(object sender,
+        private void Button7_Click(object sender,
             EventArgs e)
         {
             SaltTextBox.Text = GenerateSalt();
