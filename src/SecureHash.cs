@@ -621,21 +621,9 @@ namespace Changer {
         private void SecureHash_FormClosing(object sender,
             FormClosingEventArgs e)
         {
-            var enumerator = Application.OpenForms.GetEnumerator();
-            try
+            foreach (Form form in Application.OpenForms)
             {
-                while (enumerator.MoveNext())
-                {
-                    var form = (Form) enumerator.Current;
-                    Program.MainForm.WindowState = FormWindowState.Minimized;
-                }
-            }
-            finally
-            {
-                if (enumerator is IDisposable)
-                {
-                    (enumerator as IDisposable).Dispose();
-                }
+                Program.MainForm.WindowState = FormWindowState.Minimized;
             }
         }
 
@@ -645,7 +633,6 @@ namespace Changer {
             var text = "";
             var random = new RNGCryptoServiceProvider();
             var buffer = new byte[4];
-            new StringBuilder();
             var num = 0;
             do
             {
@@ -672,18 +659,15 @@ namespace Changer {
             var result = "";
             if (Operators.CompareString(SaltTextBox.Text, "", false) != 0)
             {
-                if (Operators.CompareString(SaltTextBox.Text, "", false) != 0)
+                var bytes = Encoding.UTF8.GetBytes(password + SaltTextBox.Text);
+                using (var sha512 = new SHA512Cng())
                 {
-                    var bytes = Encoding.UTF8.GetBytes(password + SaltTextBox.Text);
-                    using (var sha512 = new SHA512Cng())
-                    {
-                        result = Convert.ToBase64String(sha512.ComputeHash(bytes));
-                    }
+                    result = Convert.ToBase64String(sha512.ComputeHash(bytes));
                 }
             }
             else
             {
-                var num = (int) MessageBox.Show("Salt Is Not Generated", "Warning", MessageBoxButtons.OK,
+                MessageBox.Show("Salt Is Not Generated", "Warning", MessageBoxButtons.OK,
                     MessageBoxIcon.Hand);
             }
 
@@ -703,17 +687,13 @@ namespace Changer {
         private void Button6_Click(object sender,
             EventArgs e)
         {
-            var enabled = true;
             if (Operators.CompareString(OriginalTextBox.Text, "", false) != 0)
             {
-                if (enabled)
-                {
-                    EncodedTextBox.Text = HashWithSalt(OriginalTextBox.Text);
-                }
+                EncodedTextBox.Text = HashWithSalt(OriginalTextBox.Text);
             }
             else
             {
-                var dialogResult = MessageBox.Show("Please Initiate Your Inputs for the Url.", "Hand Shake..!",
+                MessageBox.Show("Please Initiate Your Inputs for the Url.", "Hand Shake..!",
                     MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
         }
