@@ -657,7 +657,7 @@ namespace Changer {
         public string HashWithSalt(string password)
         {
             var result = "";
-            if (Operators.CompareString(SaltTextBox.Text, "", false) != 0)
+            if (SaltTextBox.Text != "")
             {
                 var bytes = Encoding.UTF8.GetBytes(password + SaltTextBox.Text);
                 using (var sha512 = new SHA512Cng())
@@ -687,7 +687,7 @@ namespace Changer {
         private void Button6_Click(object sender,
             EventArgs e)
         {
-            if (Operators.CompareString(OriginalTextBox.Text, "", false) != 0)
+            if (OriginalTextBox.Text != "")
             {
                 EncodedTextBox.Text = HashWithSalt(OriginalTextBox.Text);
             }
