@@ -269,18 +269,18 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Button6_Click;
+                EventHandler handler = Button6_Click;
                 var button = _Button1;
                 if (button != null)
                 {
-                    button.Click -= value2;
+                    button.Click -= handler;
                 }
 
                 _Button1 = value;
                 button = _Button1;
                 if (button != null)
                 {
-                    button.Click += value2;
+                    button.Click += handler;
                 }
             }
         }
@@ -294,18 +294,18 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = OriginalTextBox_TextChanged;
+                EventHandler handler = OriginalTextBox_TextChanged;
                 var textBox = _OriginalTextBox;
                 if (textBox != null)
                 {
-                    textBox.TextChanged -= value2;
+                    textBox.TextChanged -= handler;
                 }
 
                 _OriginalTextBox = value;
                 textBox = _OriginalTextBox;
                 if (textBox != null)
                 {
-                    textBox.TextChanged += value2;
+                    textBox.TextChanged += handler;
                 }
             }
         }
@@ -319,18 +319,18 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = SaltTextBox_TextChanged;
+                EventHandler handler = SaltTextBox_TextChanged;
                 var textBox = _SaltTextBox;
                 if (textBox != null)
                 {
-                    textBox.TextChanged -= value2;
+                    textBox.TextChanged -= handler;
                 }
 
                 _SaltTextBox = value;
                 textBox = _SaltTextBox;
                 if (textBox != null)
                 {
-                    textBox.TextChanged += value2;
+                    textBox.TextChanged += handler;
                 }
             }
         }
@@ -344,18 +344,18 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = EncodedTextBox_TextChanged;
+                EventHandler handler = EncodedTextBox_TextChanged;
                 var textBox = _EncodedTextBox;
                 if (textBox != null)
                 {
-                    textBox.TextChanged -= value2;
+                    textBox.TextChanged -= handler;
                 }
 
                 _EncodedTextBox = value;
                 textBox = _EncodedTextBox;
                 if (textBox != null)
                 {
-                    textBox.TextChanged += value2;
+                    textBox.TextChanged += handler;
                 }
             }
         }
@@ -408,18 +408,18 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Button2_Click;
+                EventHandler handler = Button2_Click;
                 var button = _Button2;
                 if (button != null)
                 {
-                    button.Click -= value2;
+                    button.Click -= handler;
                 }
 
                 _Button2 = value;
                 button = _Button2;
                 if (button != null)
                 {
-                    button.Click += value2;
+                    button.Click += handler;
                 }
             }
         }
@@ -433,18 +433,18 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Button3_Click;
+                EventHandler handler = Button3_Click;
                 var button = _Button3;
                 if (button != null)
                 {
-                    button.Click -= value2;
+                    button.Click -= handler;
                 }
 
                 _Button3 = value;
                 button = _Button3;
                 if (button != null)
                 {
-                    button.Click += value2;
+                    button.Click += handler;
                 }
             }
         }
@@ -458,18 +458,18 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Button4_Click;
+                EventHandler handler = Button4_Click;
                 var button = _Button4;
                 if (button != null)
                 {
-                    button.Click -= value2;
+                    button.Click -= handler;
                 }
 
                 _Button4 = value;
                 button = _Button4;
                 if (button != null)
                 {
-                    button.Click += value2;
+                    button.Click += handler;
                 }
             }
         }
@@ -483,18 +483,18 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Button5_Click;
+                EventHandler handler = Button5_Click;
                 var button = _Button5;
                 if (button != null)
                 {
-                    button.Click -= value2;
+                    button.Click -= handler;
                 }
 
                 _Button5 = value;
                 button = _Button5;
                 if (button != null)
                 {
-                    button.Click += value2;
+                    button.Click += handler;
                 }
             }
         }
@@ -534,18 +534,18 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Button6_Click;
+                EventHandler handler = Button6_Click;
                 var button = _Button6;
                 if (button != null)
                 {
-                    button.Click -= value2;
+                    button.Click -= handler;
                 }
 
                 _Button6 = value;
                 button = _Button6;
                 if (button != null)
                 {
-                    button.Click += value2;
+                    button.Click += handler;
                 }
             }
         }
@@ -559,18 +559,18 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = Button7_Click;
+                EventHandler handler = Button7_Click;
                 var button = _Button7;
                 if (button != null)
                 {
-                    button.Click -= value2;
+                    button.Click -= handler;
                 }
 
                 _Button7 = value;
                 button = _Button7;
                 if (button != null)
                 {
-                    button.Click += value2;
+                    button.Click += handler;
                 }
             }
         }
@@ -597,18 +597,18 @@ namespace Changer {
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
-                EventHandler value2 = TextBox1_TextChanged;
+                EventHandler handler = TextBox1_TextChanged;
                 var textBox = _TextBox1;
                 if (textBox != null)
                 {
-                    textBox.TextChanged -= value2;
+                    textBox.TextChanged -= handler;
                 }
 
                 _TextBox1 = value;
                 textBox = _TextBox1;
                 if (textBox != null)
                 {
-                    textBox.TextChanged += value2;
+                    textBox.TextChanged += handler;
                 }
             }
         }
@@ -630,28 +630,28 @@ namespace Changer {
         public string GenerateSalt()
         {
             var chars = "123456789!@#$%^&*ABCDEFGHIJKLMNOPQRSTUVWXYZ&!@#$%^&*()_";
-            var text = "";
+            var salt = "";
             var random = new RNGCryptoServiceProvider();
             var buffer = new byte[4];
-            var num = 0;
+            var count = 0;
             do
             {
                 do
                 {
                     random.GetBytes(buffer);
                 } while (BitConverter.ToUInt32(buffer, 0) >= uint.MaxValue - uint.MaxValue % (uint) chars.Length);
-                var startIndex = (int) (BitConverter.ToUInt32(buffer, 0) % (uint) chars.Length);
+                var index = (int) (BitConverter.ToUInt32(buffer, 0) % (uint) chars.Length);
                 if (string.IsNullOrEmpty(chars))
                 {
                     chars = SaltTextBox.Text;
                 }
 
-                text += chars.Substring(startIndex, 1);
-                num++;
-            } while (num <= 256);
+                salt += chars.Substring(index, 1);
+                count++;
+            } while (count <= 256);
 
             random.Dispose();
-            return text;
+            return salt;
         }
 
         public string HashWithSalt(string password)
